@@ -16,6 +16,7 @@ public class AdManager : MonoBehaviour {
 	void Awake () {
         Debug.Log("AD MANAGER LOADED");
         DontDestroyOnLoad(gameObject); // so the object isnt lost between scenes
+        Advertisement.Initialize(gameID);
     }
 
     //a shortcut to show an ad and then return a soomla function for the level scripts. Called from LevelTransition
@@ -43,6 +44,7 @@ public class AdManager : MonoBehaviour {
         // basic check to see if there is an ad ready and playerPrefs for view checks, reward checks, and other stuff
         if (Advertisement.IsReady(zone) && PlayerPrefs.GetInt("rMvDsWnD") == 0) {
             Advertisement.Show(zone, options);
+            StartCoroutine(WaitForAd());
         }
         else {// in every other situation because you can enable Testmode for unity ads, this should be a rare occurance, maybe even not happening
             adFinished();

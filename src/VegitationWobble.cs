@@ -18,8 +18,7 @@ public class VegitationWobble : MonoBehaviour
 	void Update ()
 	{
 		// Scale swings between yScale·(1−amount) and yScale·(1+amount), e.g. 1.0 with 0.2 gives
-		// 0.8–1.2. Dividing by timeScale speeds the wobble up as time slows, and a timeScale of 0
-		// makes this divide by zero.
-		transform.localScale = new Vector3(transform.localScale.x, yScale + Mathf.Sin(Time.time/Time.timeScale * wobbleSpeed) * wobbleAmount * yScale, transform.localScale.z);
+		// 0.8–1.2.
+		transform.localScale = new Vector3(transform.localScale.x, yScale + Mathf.Sin(Time.time * wobbleSpeed) * wobbleAmount * yScale, transform.localScale.z);
 	}
 }
