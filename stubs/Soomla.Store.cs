@@ -31,12 +31,10 @@ namespace Soomla.Store {
     }
 
     public class VirtualGood {
-        public readonly string name, description, itemId;
+        public readonly string itemId;
         public readonly PurchaseType purchaseType;
 
         public VirtualGood(string name, string description, string itemId, PurchaseType purchaseType) {
-            this.name = name;
-            this.description = description;
             this.itemId = itemId;
             this.purchaseType = purchaseType;
         }

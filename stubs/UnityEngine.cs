@@ -333,8 +333,9 @@ namespace UnityEngine {
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
             hitInfo = default;
-            Vector3 origin = transform.InverseTransformPoint(ray.origin) - center;
-            Vector3 direction = transform.InverseTransformPoint(ray.origin + ray.direction) - center - origin;
+            Vector3 origin = transform.InverseTransformPoint(ray.origin);
+            Vector3 direction = transform.InverseTransformPoint(ray.origin + ray.direction) - origin;
+            origin = origin - center;
             float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
             int face = 0;
             for (int axis = 0; axis < 3; axis++) {

@@ -99,7 +99,8 @@ public class ScriptTests : SceneTest {
         Assert.True(shadow.GetComponent<MeshRenderer>().enabled);
         Assert.Equal(0.5f / System.MathF.Cos(20 * System.MathF.PI / 180) + 0.05f, shadow.transform.position.y, 3);
         Vector3 up = shadow.transform.rotation * Vector3.up, normal = tilt * Vector3.up;
-        Assert.Equal((normal.x, normal.y), (up.x, up.y), (a, b) => System.MathF.Abs(a.Item1 - b.Item1) + System.MathF.Abs(a.Item2 - b.Item2) < 1e-4f);
+        Assert.Equal(normal.x, up.x, 4);
+        Assert.Equal(normal.y, up.y, 4);
     }
 
     [Fact]
