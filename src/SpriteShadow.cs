@@ -50,8 +50,8 @@ public class SpriteShadow : MonoBehaviour
 
 		//Create Raycast mask
 		rayMask = 0;
-		// "& 31" keeps the shift within Unity's 32 layers, e.g. layer 8 gives mask 256.
-		rayMask |= 1 << (raycastLayer & 31);
+		// One bit for the layer, e.g. layer 8 gives mask 256.
+		rayMask |= 1 << raycastLayer;
 		
     }
 
